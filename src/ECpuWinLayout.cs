@@ -1,0 +1,15 @@
+using UDE.CPU.ViewServer;
+using CpuWin.LayoutFile;
+
+namespace CpuWin
+{
+    /// <summary>
+    /// Selects how the register view arranges its pages and registers.
+    /// </summary>
+    public enum ECpuWinLayout
+    {
+        Classic,
+        Hierarchical,
+        Tabular,
+    }
+}
