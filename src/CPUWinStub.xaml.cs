@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Shapes;
 using UDENetLib.NetViewSrv;
-using UDENetLib.NetViewSrv.GdbServer;
 using UDENetLib.Storage;
 using UDENetLib.UI.Commands;
 using CpuWin.CpuViewModel;

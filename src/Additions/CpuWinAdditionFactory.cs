@@ -1,4 +1,3 @@
-using UDE.CPU.ViewServer;
 using CpuWin.LayoutFile;
 
 namespace CpuWin.Additions

@@ -155,7 +155,7 @@ namespace CpuWin.Converter
             // bits, not from the register's own width; a 12 bit value is read as a 16 bit short.
             switch (extend_to_next_size(bitwidth))
             {
-                case 8: return string.Format(invariant_culture(), "{0:D}", reinterpret_cast_to_char(value));
+                case 8: return string.Format(invariant_culture(), "{0:D}", (sbyte)reinterpret_cast_to_byte(value));
                 case 16: return string.Format(invariant_culture(), "{0:D}", reinterpret_cast_to_short(value));
                 case 32: return string.Format(invariant_culture(), "{0:D}", reinterpret_cast_to_int(value));
                 case 64: return string.Format(invariant_culture(), "{0:D}", reinterpret_cast_to_long(value));
@@ -255,18 +255,6 @@ namespace CpuWin.Converter
         private IFormatProvider invariant_culture()
         {
             return System.Globalization.NumberFormatInfo.InvariantInfo;
-        }
-
-        private char reinterpret_cast_to_char(object value)
-        {
-            if (value is uint) return BitConverter.ToChar(BitConverter.GetBytes((uint)value), 0);
-            if (value is ulong) return BitConverter.ToChar(BitConverter.GetBytes((ulong)value), 0);
-            if (value is ushort) return BitConverter.ToChar(BitConverter.GetBytes((ushort)value), 0);
-            // A byte is widened to two bytes first because BitConverter.ToChar needs at least two
-            // bytes.
-            if (value is byte) return BitConverter.ToChar(BitConverter.GetBytes((short)(byte)value), 0);
-
-            return '\0';
         }
 
         private short reinterpret_cast_to_short(object value)

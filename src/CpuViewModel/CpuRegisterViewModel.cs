@@ -26,6 +26,7 @@ namespace CpuWin.CpuViewModel
         public string Column => m_Item.Column;
         public string Tooltip { get; private set; }
         public MaskedRegisterAccess RegisterAccessor { get; private set; }
+        public object Value => RegisterAccessor?.Value;
         public ERegisterType RegisterType { get; private set; }
         public CRegisterEnumeration Enumeration { get; private set; }
         public ERegisterFormat Format

@@ -24,13 +24,4 @@ namespace CpuWin.CpuViewModel
         Changed,        // Model written into the target
         Error,          // Unable to read the register value
     }
-
-    public enum ERegisterType
-    {
-        Numeric,
-        Boolean,
-        Enumeration,
-
-        Empty
-    }
 }
