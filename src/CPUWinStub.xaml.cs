@@ -805,8 +805,8 @@ namespace CpuWin
         /// </summary>
         private UDEStorage get_model_storage(UDEStorage Storage)
         {
-            var Storath = Storage.get_substorage("CpuViewModel");
-            return (Storath != null) ? Storath.get_substorage(CpuWinStorageKeys.make_storage_key(this.LayoutFile.Path)) : null;
+            var Storath = Storage.get_substorage("CpuViewModel", false);
+            return (Storath != null) ? Storath.get_substorage(CpuWinStorageKeys.make_storage_key(this.LayoutFile.Path), false) : null;
         }
 
         #endregion

@@ -193,6 +193,10 @@ namespace UDENetLib.NetViewSrv
             }
             set
             {
+                if (value == null)
+                {
+                    throw new ArgumentNullException(nameof(Value));
+                }
                 ulong bits = (value is sbyte || value is short || value is int || value is long)
                     ? unchecked((ulong)Convert.ToInt64(value))
                     : Convert.ToUInt64(value);

@@ -54,6 +54,8 @@ namespace CpuWin.Tests
                 new EnumValue() { Value = "0x10", Name = "User" },
                 new EnumValue() { Value = "17", Name = "FIQ" },
                 new EnumValue() { Name = "Third" },
+                new EnumValue() { Value = "0X1F", Name = "Fourth" },
+                new EnumValue() { Value = "0x10", Name = "Repeated" },
             } } });
 
             Assert.Equal(ERegisterType.Boolean, RegisterEntryTypeConverter.get_entry_type(new Item() { Type = "Boolean" }, enumerations));
@@ -66,6 +68,13 @@ namespace CpuWin.Tests
             Assert.Equal("User", enumerations["Mode"][0x10]);
             Assert.Equal("FIQ", enumerations["Mode"][17]);
             Assert.Equal("Third", enumerations["Mode"][2]);
+            Assert.Equal("Fourth", enumerations["Mode"][3]);
+
+            var target = new Target();
+            var mode = new CpuRegisterViewModel(new Item() { Name = "M", Register = "CPSR", Type = "Mode", StartBit = 0, Length = 5 }, enumerations, target.Cache, 32);
+            Assert.Equal(ERegisterType.Enumeration, mode.RegisterType);
+            Assert.Same(enumerations["Mode"], mode.Enumeration);
+            Assert.Equal("CPSR.M", mode.Tooltip);
         }
     }
 }

@@ -20,6 +20,12 @@ namespace CpuWin.Tests
         }
 
         [Fact]
+        public void a_layout_path_becomes_a_storage_key_of_letters_digits_and_underscores()
+        {
+            Assert.Equal("Cmy_layoutsaxml", CpuWinStorageKeys.make_storage_key("C:\\my_layouts\\a.xml"));
+        }
+
+        [Fact]
         public void history_moves_a_repeat_to_the_front_keeps_its_limit_and_its_order_when_stored()
         {
             var history = new CValueHistory() { MaxHistoryLength = 3 };
