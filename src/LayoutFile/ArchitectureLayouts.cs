@@ -41,8 +41,6 @@ namespace CpuWin.LayoutFile
         public static string Resource(String CoreFamily, String CoreType)
         {
             ECoreFamily core_family = Family(CoreFamily);
-            // Type names are compared in upper case, so a mixed-case case label such as "V850E2v3"
-            // can never match.
             String core_type = CoreType.ToUpper();
 
             switch (core_family)
@@ -336,9 +334,9 @@ namespace CpuWin.LayoutFile
             {
                 case "V850E":
                 case "V850ES":
-                case "V850E2v3":
-                case "V850E2v4":
-                case "V850E2v5":
+                case "V850E2V3":
+                case "V850E2V4":
+                case "V850E2V5":
                     // V850 cores reuse the RH850 layout.
                     return "RH850/rh850";
 

@@ -25,6 +25,7 @@ namespace CpuWin.Tests
         [InlineData("PPC", "PPC440", "PowerPC/generic")]
         [InlineData("RH850", "G4MH", "RH850/rh850")]
         [InlineData("V850", "V850E", "RH850/rh850")]
+        [InlineData("V850", "V850E2v3", "RH850/rh850")]
         [InlineData("ARC", "ARC_EM4", "ARC/arc_em")]
         [InlineData("ARC", "ARC_EV71", "ARC/arc_ev")]
         [InlineData("ARC", "ARC_HS38", "ARC/generic")]
