@@ -411,15 +411,15 @@ namespace CpuWin
         }
 
         /// <summary>
-        /// Falls back to the calling thread's dispatcher when no WPF Application exists, as when
-        /// the control is hosted in Windows Forms.
+        /// Falls back to the dispatcher of the thread that created the control when no WPF
+        /// Application exists, as when the control is hosted in Windows Forms.
         /// </summary>
         private System.Windows.Threading.Dispatcher get_ui_dispatcher()
         {
             if (Application.Current != null)
                 return Application.Current.Dispatcher;
-            else if (System.Windows.Threading.Dispatcher.CurrentDispatcher != null)
-                return System.Windows.Threading.Dispatcher.CurrentDispatcher;
+            else if (this.Dispatcher != null)
+                return this.Dispatcher;
             else
                 return null;
         }
