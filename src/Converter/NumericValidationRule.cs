@@ -158,9 +158,9 @@ namespace CpuWin.Converter
                         {
                             if (SeenZero)
                             {
-                                if (1 == Pos) // Octal when second character
+                                if (1 == Pos) // Not an octal digit after a leading zero, as in "09"
                                 {
-                                    Mode = EMode.Octal;
+                                    throw new InvalidCharacterAtPosition(Value, Pos);
                                 }
                             }
                             else
@@ -170,8 +170,7 @@ namespace CpuWin.Converter
                         }
                         else
                         {
-                            // 8 and 9 are not allowed in binary or octal. In Start mode they still
-                            // set octal after a leading zero, for example "09".
+                            // 8 and 9 are not allowed in binary or octal.
                             reject_modes(Mode, Value, Pos, EMode.Binary, EMode.Octal);
                         }
                         break;
@@ -181,8 +180,8 @@ namespace CpuWin.Converter
                     case 'C':
                     case 'D':
                     case 'F':  // Cannot be a decimal, binary or octal
-                        // In Start mode these letters are accepted without changing the mode.
-                        reject_modes(Mode, Value, Pos, EMode.Binary, EMode.Octal, EMode.Decimal, EMode.SignedDecimal);
+                        // In Start mode these letters have no "0x" before them and are rejected.
+                        reject_modes(Mode, Value, Pos, EMode.Start, EMode.Binary, EMode.Octal, EMode.Decimal, EMode.SignedDecimal);
                         break;
 
                     /////
@@ -231,11 +230,11 @@ namespace CpuWin.Converter
                     case 'E':
                         switch (Mode)
                         {
-                            // "0E" sets the mode to Binary.
-                            case EMode.Start: // Special case, can be a binary number or a hex number
+                            // "0E" starts the exponent of a float with zero mantissa.
+                            case EMode.Start:
                                 if (SeenZero && 1 == Pos)
                                 {
-                                    Mode = EMode.Binary;
+                                    Mode = EMode.Float;
                                 }
                                 else
                                 {
@@ -245,13 +244,17 @@ namespace CpuWin.Converter
 
                             case EMode.SignedDecimal:
                             case EMode.Decimal:
-                                // An exponent moves a decimal to Float. A second E in Float mode
-                                // is accepted.
+                                // An exponent moves a decimal to Float.
                                 Mode = EMode.Float;
                                 break;
 
                             default:
                                 reject_modes(Mode, Value, Pos, EMode.Binary, EMode.Octal);
+                                // A float takes one exponent, so an earlier E makes this one an error.
+                                if (EMode.Float == Mode && Val.IndexOf('E') < i)
+                                {
+                                    throw new InvalidCharacterAtPosition(Value, Pos);
+                                }
                                 break;
                         }
                         break;
@@ -278,8 +281,8 @@ namespace CpuWin.Converter
                             case EMode.SignedDecimal:
                             case EMode.Decimal:
                                 // FloatCount counts dots, so a second dot in decimal is an error.
-                                // After an exponent the mode is Float, and the default case
-                                // accepts further dots.
+                                // In Float mode, after a dot or an exponent, the default case
+                                // rejects any further dot.
                                 if (2 <= FloatCount)
                                 {
                                     throw new InvalidCharacterAtPosition(Value, Pos);
@@ -288,7 +291,7 @@ namespace CpuWin.Converter
                                 break;
 
                             default:
-                                reject_modes(Mode, Value, Pos, EMode.Binary, EMode.Octal, EMode.HexaDecimal);
+                                reject_modes(Mode, Value, Pos, EMode.Binary, EMode.Octal, EMode.HexaDecimal, EMode.Float);
                                 break;
                         }
                         break;
@@ -301,7 +304,7 @@ namespace CpuWin.Converter
                         if (EMode.Start == Mode)
                         {
                             // A sign only at position 0 makes the number signed. Later signs are
-                            // checked against SignCount and the mode.
+                            // checked against SignCount, the character before them and the mode.
                             if (0 == Pos)
                             {
                                 Mode = EMode.SignedDecimal;
@@ -314,8 +317,8 @@ namespace CpuWin.Converter
                         else
                         {
                             // Up to two signs are allowed, one leading and one in the exponent,
-                            // such as "-1e-5".
-                            if (3 <= SignCount)
+                            // such as "-1e-5", so a later sign must follow the exponent letter.
+                            if (3 <= SignCount || 'E' != Val[i - 1])
                             {
                                 throw new InvalidCharacterAtPosition(Value, Pos);
                             }
@@ -329,6 +332,11 @@ namespace CpuWin.Converter
                         throw new InvalidCharacterAtPosition(Value, Pos);
                 }
                 Pos++;
+            }
+            // A sign or a dot alone holds no digit and is no number.
+            if (Val.IndexOfAny("0123456789".ToCharArray()) < 0)
+            {
+                throw new InvalidInput(Value);
             }
         }
 
