@@ -38,9 +38,12 @@ namespace CpuWin.Converter
             try
             {
 
-                // This returns the parameter's layout whether the value is true or false. A
-                // parameter that is not a layout throws, and DoNothing is returned.
-                return (ECpuWinLayout)parameter;
+                // Only a checked value selects the parameter's layout; an unchecked one leaves the
+                // layout alone. A parameter that is not a layout throws, and DoNothing is returned.
+                if (value is bool && (bool)value)
+                {
+                    return (ECpuWinLayout)parameter;
+                }
 
             }
             catch
