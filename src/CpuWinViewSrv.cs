@@ -55,12 +55,14 @@ namespace CpuWin
 
         /// <summary>
         /// The core identifier, title, event hooks and child setup only run when the function
-        /// server is an IUdeTargSrv; storage is created either way.
+        /// server is an IUdeTargSrv; storage is created first, so it is there even when a step
+        /// throws.
         /// </summary>
         protected override void _InitFuncServerIntf()
         {
             try
             {
+                m_Storage = new UDEStorage(LocalStorage);
                 m_Component = _pUnkFuncSrv as IUdeTargSrv;
                 if (m_Component != null)
                 {
@@ -74,7 +76,6 @@ namespace CpuWin
                     // m_TargetState.State directly.
                     initialize_childcontrol();
                 }
-                m_Storage = new UDEStorage(LocalStorage);
             }
             catch { }
         }
@@ -231,11 +232,12 @@ namespace CpuWin
         {
             m_ControlHost.Child = null;
             Controls.Remove(m_ControlHost);
+            m_ControlHost.Dispose();
         }
 
         /// <summary>
-        /// Prefers the WPF application dispatcher; otherwise CurrentDispatcher belongs to the
-        /// calling thread and is created for it if it has none.
+        /// Prefers the WPF application dispatcher; otherwise the dispatcher of the thread that
+        /// created the child control, whatever thread raised the target event.
         /// </summary>
         private Dispatcher get_ui_dispatcher()
         {
@@ -243,9 +245,9 @@ namespace CpuWin
             {
                 return System.Windows.Application.Current.Dispatcher;
             }
-            if (System.Windows.Threading.Dispatcher.CurrentDispatcher != null)
+            if (m_ChildControl != null)
             {
-                return System.Windows.Threading.Dispatcher.CurrentDispatcher;
+                return m_ChildControl.Dispatcher;
             }
             return null;
         }
