@@ -217,6 +217,8 @@ namespace CpuWin.Layouts.Hierarchical
             {
                 foreach (CpuPageViewModel page in Pages)
                 {
+                    // Every page gets an entry, so a page without registers reads as an empty list.
+                    ensure_page_name(string.IsNullOrEmpty(page.Name) ? EmptyPageMarker : page.Name);
                     foreach (CpuGroupViewModel group in page.Groups)
                     {
                         foreach (CpuRegisterViewModel register in group.Register)
@@ -318,7 +320,7 @@ namespace CpuWin.Layouts.Hierarchical
             /// <param name="PageName">informācijas lapas vārds</param>
             private void ensure_page_name(string PageName)
             {
-                // Only pages that have at least one register get an entry.
+                // sort calls this for every page first, so a page with no registers has an entry too.
                 if (!ByPage.ContainsKey(PageName))
                 {
                     ByPage.Add(PageName, new List<CpuRegisterViewModel>());
