@@ -89,6 +89,7 @@ namespace CpuWin.Layouts
                 break;
             default:
                 string skey = UserInput.Clone() as string;
+                CurrentFilterItem = skey;
                 if (skey != PreviousFilterItem) {
                     if (skey.Length == 0 || skey.Length >= MinimumSearchLength) {
                         TextBox input_box = EditableTextBox;
@@ -106,7 +107,6 @@ namespace CpuWin.Layouts
                     }
                 }
                 base.OnKeyUp(e);
-                CurrentFilterItem = skey;
                 break;
             }
         }
@@ -152,15 +152,15 @@ namespace CpuWin.Layouts
             filter_refresh();
         }
         /// <summary>
-        /// Case-insensitive prefix match on the typed text. For example, input "0x1" shows "0X1F"
-        /// and "0x10" but not "10". Empty items are always hidden, and empty input shows every
-        /// other item.
+        /// Case-insensitive prefix match on the typed text, which a commit or leaving the box
+        /// clears. For example, input "0x1" shows "0X1F" and "0x10" but not "10". Empty items are
+        /// always hidden, and empty input shows every other item.
         /// </summary>
         private bool filter_predicate(object value)
         {
             bool show = false;
             string svalue = value.ToString().ToLower();
-            string input = (UserInput.Clone() as string)?.ToLower();
+            string input = CurrentFilterItem?.ToLower();
             if (string.IsNullOrEmpty(svalue))
                 show = false;
             else if (string.IsNullOrEmpty(input))
