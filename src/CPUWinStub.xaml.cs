@@ -816,8 +816,8 @@ namespace CpuWin
         bool disposedValue = false; // To detect redundant calls
 
         /// <summary>
-        /// The log is only dereferenced here, while the model, accessor and commands are disposed.
-        /// Later calls do nothing.
+        /// The log is only dereferenced here, while the file watcher, addition, model, accessor and
+        /// commands are disposed. Later calls do nothing.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
@@ -825,6 +825,8 @@ namespace CpuWin
             {
                 if (disposing)
                 {
+                    this.detach_from_file();
+                    this.dispose_addition();
                     this.dispose_model();
                     this.dispose_accessor();
                     this.dispose_log();
