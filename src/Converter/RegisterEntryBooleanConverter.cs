@@ -16,8 +16,7 @@ namespace CpuWin.Converter
             {
 
                 // The int, long, short and bool cases are handled even though the attributes list
-                // only uint, ulong, double and char. Double and char values fall through to
-                // DoNothing.
+                // only uint, ulong, double and char.
                 if (value is bool)
                 {
                     return System.Convert.ToBoolean(value);
@@ -45,6 +44,14 @@ namespace CpuWin.Converter
                 if (value is short)
                 {
                     return System.Convert.ToInt16(value) != 0;
+                }
+                if (value is double)
+                {
+                    return System.Convert.ToDouble(value) != 0;
+                }
+                if (value is char)
+                {
+                    return System.Convert.ToChar(value) != 0;
                 }
             }
             catch
