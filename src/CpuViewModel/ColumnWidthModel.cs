@@ -59,11 +59,15 @@ namespace CpuWin.CpuViewModel
                 {
                     foreach (var columnwidth in m_ColumnWidths)
                     {
-                        // Auto widths are not written. On load they come back as the default
-                        // anyway.
+                        // Auto widths are not written, and one stored before is removed. On load
+                        // they come back as the default anyway.
                         if (!columnwidth.Value.IsAuto)
                         {
                             pStorage.write(columnwidth.Key, this.convert(columnwidth.Value));
+                        }
+                        else
+                        {
+                            pStorage.key -= columnwidth.Key;
                         }
                     }
                 }
