@@ -141,6 +141,11 @@ namespace CpuWin.CpuViewModel
             {
                 RegisterStorage.write("Format", Format.ToString());
             }
+            else
+            {
+                // A format stored before and now back to Default must not come back on load.
+                RegisterStorage.key -= "Format";
+            }
         }
 
         private void load_format(UDEStorage RegisterStorage)

@@ -67,6 +67,13 @@ namespace CpuWin.Tests
             Assert.Equal(ERegisterFormat.Decimal, restored.Format);
             Assert.Equal(new[] { "5", "0x10" }, restored.History);
 
+            restored.Format = ERegisterFormat.Default;
+            restored.store(storage);
+            var kept = new CpuRegisterViewModel(new Item { Name = "D0" }, Target.NoEnumerations, target.Cache, 32);
+            kept.load(storage);
+            Assert.Equal(ERegisterFormat.Default, kept.Format);
+            Assert.Equal(new[] { "5", "0x10" }, kept.History);
+
             new CpuRegisterViewModel(new Item { Name = "D0" }, Target.NoEnumerations, target.Cache, 32).store(storage);
             var reset = new CpuRegisterViewModel(new Item { Name = "D0" }, Target.NoEnumerations, target.Cache, 32);
             reset.load(storage);
