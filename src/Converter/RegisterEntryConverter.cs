@@ -405,7 +405,7 @@ namespace CpuWin.Converter
             switch (bitwidth)
             {
                 case 32: return (uint)value;
-                case 64: return (ulong)value;
+                case 64: return value;
 
                 // Other widths keep the full 64 bit value; nothing truncates it to the register
                 // width.
