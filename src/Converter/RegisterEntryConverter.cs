@@ -437,9 +437,7 @@ namespace CpuWin.Converter
 
         private ENumericFormat convert(ERegisterFormat PreferredFormat, string Value)
         {
-            FormatFinder f = new FormatFinder(convert(PreferredFormat), Value);
-
-            return f.Format;
+            return new FormatFinder(convert(PreferredFormat), Value).Format;
         }
 
         private ENumericFormat convert(ERegisterFormat Input)

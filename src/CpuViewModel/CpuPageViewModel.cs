@@ -159,16 +159,12 @@ namespace CpuWin.CpuViewModel
 
         private UDEStorage? get_page_storage(UDEStorage Storage, bool force_create)
         {
-            string key = make_key();
-            UDEStorage? pStorage = Storage.get_substorage(key, force_create);
-            return pStorage;
+            return Storage.get_substorage(make_key(), force_create);
         }
 
         private UDEStorage? get_group_storage(UDEStorage Storage, uint index, bool force_create)
         {
-            string key = make_key(index);
-            UDEStorage? pStorage = Storage.get_substorage(key, force_create);
-            return pStorage;
+            return Storage.get_substorage(make_key(index), force_create);
         }
 
         private string make_key()

@@ -47,7 +47,7 @@ namespace CpuWin.Layouts
                 IsDropDownOpen = false;
                 // Tab and Return commit the input. Text that passes NumericValidationRule goes to
                 // the front of the history. Anything else is replaced by the bound source value.
-                string input = UserInput.Clone() as string;
+                string input = UserInput;
                 if (input_is_valid(input)) {
                     history_push_front(input);
                 }
@@ -88,7 +88,7 @@ namespace CpuWin.Layouts
             case Key.Down:
                 break;
             default:
-                string skey = UserInput.Clone() as string;
+                string skey = UserInput;
                 CurrentFilterItem = skey;
                 if (skey != PreviousFilterItem) {
                     if (skey.Length == 0 || skey.Length >= MinimumSearchLength) {
