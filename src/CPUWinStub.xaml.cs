@@ -745,10 +745,10 @@ namespace CpuWin
         {
             if (Model != null)
             {
-                var Storath = get_model_storage(Storage);
-                if (Storath != null)
+                var ModelStorage = get_model_storage(Storage);
+                if (ModelStorage != null)
                 {
-                    Model.load(Storath);
+                    Model.load(ModelStorage);
                 }
             }
         }
@@ -781,10 +781,10 @@ namespace CpuWin
         {
             if (Model != null)
             {
-                var Storath = make_model_storage(Storage);
-                if (Storath != null)
+                var ModelStorage = make_model_storage(Storage);
+                if (ModelStorage != null)
                 {
-                    Model.store(Storath);
+                    Model.store(ModelStorage);
                 }
             }
         }
@@ -795,8 +795,8 @@ namespace CpuWin
         /// </summary>
         private UDEStorage make_model_storage(UDEStorage Storage)
         {
-            var Storath = Storage.get_substorage("CpuViewModel", true);
-            return (Storath != null) ? Storath.get_substorage(CpuWinStorageKeys.make_storage_key(this.LayoutFile.Path), true) : null;
+            var CpuViewModelStorage = Storage.get_substorage("CpuViewModel", true);
+            return (CpuViewModelStorage != null) ? CpuViewModelStorage.get_substorage(CpuWinStorageKeys.make_storage_key(this.LayoutFile.Path), true) : null;
         }
 
         /// <summary>
@@ -805,8 +805,8 @@ namespace CpuWin
         /// </summary>
         private UDEStorage get_model_storage(UDEStorage Storage)
         {
-            var Storath = Storage.get_substorage("CpuViewModel", false);
-            return (Storath != null) ? Storath.get_substorage(CpuWinStorageKeys.make_storage_key(this.LayoutFile.Path), false) : null;
+            var CpuViewModelStorage = Storage.get_substorage("CpuViewModel", false);
+            return (CpuViewModelStorage != null) ? CpuViewModelStorage.get_substorage(CpuWinStorageKeys.make_storage_key(this.LayoutFile.Path), false) : null;
         }
 
         #endregion

@@ -189,43 +189,43 @@ namespace CpuWin
         {
             // The field is cleared before unsubscribing so nothing else can use a TargetState that
             // is being disposed.
-            TargetState xp = m_TargetState;
+            TargetState state = m_TargetState;
             m_TargetState = null;
-            if (xp != null)
+            if (state != null)
             {
-                xp.TargetStateChanged -= TargetState_Changed;
-                xp.TargetReset -= TargetState_Reset;
-                xp.Dispose();
-                xp = null;
+                state.TargetStateChanged -= TargetState_Changed;
+                state.TargetReset -= TargetState_Reset;
+                state.Dispose();
+                state = null;
             }
         }
 
         private void dispose_child_control()
         {
-            CpuWinStub xp = m_ChildControl;
+            CpuWinStub child = m_ChildControl;
             m_ChildControl = null;
-            if (xp != null) { xp.Dispose(); xp = null; }
+            if (child != null) { child.Dispose(); child = null; }
         }
 
         private void dispose_target()
         {
             disconnect_ude_events();
-            IUdeTargSrv xp = m_Component;
+            IUdeTargSrv component = m_Component;
             m_Component = null;
-            if (xp != null)
+            if (component != null)
             {
                 // Releases this view's reference to the COM function server; the field is nulled
                 // so it is never released twice.
-                Marshal.ReleaseComObject(xp);
-                xp = null;
+                Marshal.ReleaseComObject(component);
+                component = null;
             }
         }
 
         private void dispose_storage()
         {
-            UDEStorage xp = m_Storage;
+            UDEStorage storage = m_Storage;
             m_Storage = null;
-            if (xp != null) { xp.Dispose(); xp = null; }
+            if (storage != null) { storage.Dispose(); storage = null; }
         }
 
         private void dispose_controlHost()

@@ -43,12 +43,12 @@ namespace CpuWin.Converter
             {
                 throw new EmptyInput();
             }
-            // The manual parser decides the result. rexexp_validation is not called here.
+            // The manual parser decides the result. regexp_validation is not called here.
             manual_validation(Value.Trim());
         }
 
         /////////////////////////////////////////////
-        private static void rexexp_validation(string Value)
+        private static void regexp_validation(string Value)
         {
             // Float is checked before binary and octal. The order makes no difference to the
             // result, because any match returns.
@@ -354,7 +354,7 @@ namespace CpuWin.Converter
         }
 
         /// <summary>
-        /// These patterns are used only by rexexp_validation.
+        /// These patterns are used only by regexp_validation.
         /// </summary>
         static Regex DecimalRule = new Regex(@"^[+-]?(0|[1-9]\d*)$");
         static Regex HexaDecimalRule = new Regex(@"^0x[0-9a-f]*$", RegexOptions.IgnoreCase);

@@ -17,7 +17,7 @@ namespace CpuWin.CpuViewModel
     /// </summary>
     public class CpuGroupViewModel : System.ComponentModel.INotifyPropertyChanged, ICpuViewModel, System.IDisposable
     {
-        #region CpuPageViewModel
+        #region CpuGroupViewModel
 
         /// <summary>
         /// 32 is only the initializer; the constructor always replaces it with Group.Width.
