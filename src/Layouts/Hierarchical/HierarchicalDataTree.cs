@@ -84,9 +84,9 @@ namespace CpuWin.Layouts.Hierarchical
                 add_principal_registers.Clear();
                 if (is_page_for_hierarchical_layout(page))
                 {
-                    // Level 0 is a page, level 1 a full or named register, and level 2 a partial
-                    // register beneath it.
-                    HierarchicalDataTreeItem page_item = new HierarchicalDataTreeItem(page.Name, 0);
+                    // The page level holds a page, the register level a full or named register,
+                    // and the flag level a partial register beneath it.
+                    HierarchicalDataTreeItem page_item = new HierarchicalDataTreeItem(page.Name, (int)EHierarchicalLevel.EPageLevel);
                     HierarchicalRootItems.Add(page_item);
 
                     // Informācijas lapas reģistru algoritms ir šāds.
@@ -104,7 +104,7 @@ namespace CpuWin.Layouts.Hierarchical
                         // appears only beneath that principal.
                         if (object.ReferenceEquals(register, principal))
                         {
-                            HierarchicalDataTreeItem register_item = new HierarchicalDataTreeItem(register.Name, 1, register);
+                            HierarchicalDataTreeItem register_item = new HierarchicalDataTreeItem(register.Name, (int)EHierarchicalLevel.ERegisterLevel, register);
                             page_item.Items.Add(register_item);
                             // Children are all registers of this name from all pages, except the
                             // principal itself.
@@ -122,7 +122,7 @@ namespace CpuWin.Layouts.Hierarchical
                         {
                             // No register is attached to this item. It only carries the name, so
                             // add_children keeps every register of that name as a child.
-                            HierarchicalDataTreeItem principal_item = new HierarchicalDataTreeItem(principal, 1);
+                            HierarchicalDataTreeItem principal_item = new HierarchicalDataTreeItem(principal, (int)EHierarchicalLevel.ERegisterLevel);
                             page_item.Items.Add(principal_item);
                             add_children(principal_item, registers.ByRegisterName[principal]);
                         }
@@ -165,7 +165,7 @@ namespace CpuWin.Layouts.Hierarchical
                 // Items with no register keep every entry.
                 if (!object.ReferenceEquals(RegisterItem.Register, register))
                 {
-                    RegisterItem.Items.Add(new HierarchicalDataTreeItem(register.Name, 2, register));
+                    RegisterItem.Items.Add(new HierarchicalDataTreeItem(register.Name, (int)EHierarchicalLevel.EFlagLevel, register));
                 }
             }
         } // add_children
